@@ -608,7 +608,7 @@ public class GameManager : VeltenixFlowImplementation
         if (state == Block.UsedBlockState.FELL)
         {
         }
-        else if (state == Block.UsedBlockState.NORMAL)
+        else if (state == Block.UsedBlockState.FIT)
         {
             int r = Random.Range(0, 3);
             if(r == 0)

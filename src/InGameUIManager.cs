@@ -13,6 +13,7 @@ public class InGameUIManager : MonoBehaviour
 
     public void PlaceAt(GameObject block)
     {
+        currentBlock = block;
     }
 
     void Update()
