@@ -48,112 +48,87 @@ public static class Program
     public static bool Command(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float[] numbers = new float[2];
+        for (int i = 1; i < words.Length && i <= 2; i++)
+        {
+            float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]);
+        }
+        string argument = words.Length > 1 ? words[1] : "";
         Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        try
+        switch (words.Length == 0 ? "" : words[0])
         {
-            switch (words[0])
-            {
-                case "tap":
-                    Host.SetPointer(true, centre);
-                    Host.RunFrame(Frame);
-                    Host.SetPointer(false, centre);
-                    Host.RunFrame(Frame);
-                    return true;
-                case "hold":
-                    Host.SetPointer(true, new Vector2(Number(words[1]), Number(words[2])));
-                    Host.RunFrame(Frame);
-                    return true;
-                case "release":
-                    Host.SetPointer(false, Input.mousePosition);
-                    Host.RunFrame(Frame);
-                    return true;
-                case "wait":
-                    Host.Run(Number(words[1]), Frame);
-                    return true;
-                case "play":
-                    VeltenixFlow.instance.setState(VeltenixFlow.State.GAMEPLAY_SCREEN);
-                    break;
-                case "home":
-                    VeltenixFlow.instance.setState(VeltenixFlow.State.START_SCREEN);
-                    break;
-                case "select":
-                    VeltenixFlow.instance.setCharacter(CharacterManager.instance.getCharacter(int.Parse(words[1])));
-                    break;
-                case "like":
-                    Menu().onLikeClick();
-                    break;
-                case "star":
-                    Menu().onStarClick();
-                    break;
-                case "shop":
-                    Menu().onShopClick();
-                    break;
-                case "stats":
-                    Menu().onStatsClick();
-                    break;
-                case "noads":
-                    Menu().onNoadsClick();
-                    break;
-                case "sound" when words.Length > 1 && words[1] == "on":
-                    Menu().onSound_turnOn();
-                    break;
-                case "sound" when words.Length > 1 && words[1] == "off":
-                    Menu().onSound_turnOff();
-                    break;
-                case "revive":
-                    Revive().onReviveClick();
-                    break;
-                case "video":
-                    Revive().onVideoClick();
-                    break;
-                case "close":
-                    Revive().onCloseClick();
-                    break;
-                case "shake":
-                    UnityEngine.Object.FindObjectOfType<DailyButton>().Shake();
-                    break;
-                default:
-                    return false;
-            }
-        }
-        catch (Exception e) when (!(e is IndexOutOfRangeException || e is FormatException) || words[0] == "select")
-        {
-            // as Unity logs an exception thrown by a button's handler
-            Debug.LogException(e);
-        }
-        catch (Exception)
-        {
-            return false;
+            case "tap":
+                Host.SetPointer(true, centre);
+                Host.RunFrame(Frame);
+                Host.SetPointer(false, centre);
+                break;
+            case "hold":
+                Host.SetPointer(true, new Vector2(numbers[0], numbers[1]));
+                break;
+            case "release":
+                Host.SetPointer(false, Input.mousePosition);
+                break;
+            case "wait":
+                Host.Run(numbers[0], Frame);
+                return true;
+            case "play":
+                return Press(() => VeltenixFlow.instance.setState(VeltenixFlow.State.GAMEPLAY_SCREEN));
+            case "home":
+                return Press(() => VeltenixFlow.instance.setState(VeltenixFlow.State.START_SCREEN));
+            case "select":
+                return Press(() => VeltenixFlow.instance.setCharacter(CharacterManager.instance.getCharacter((int)numbers[0])));
+            case "like":
+                return Press(() => OnScreen<FlowButtons>().onLikeClick());
+            case "star":
+                return Press(() => OnScreen<FlowButtons>().onStarClick());
+            case "shop":
+                return Press(() => OnScreen<FlowButtons>().onShopClick());
+            case "stats":
+                return Press(() => OnScreen<FlowButtons>().onStatsClick());
+            case "noads":
+                return Press(() => OnScreen<FlowButtons>().onNoadsClick());
+            case "sound" when argument == "on":
+                return Press(() => OnScreen<FlowButtons>().onSound_turnOn());
+            case "sound" when argument == "off":
+                return Press(() => OnScreen<FlowButtons>().onSound_turnOff());
+            case "revive":
+                return Press(() => OnScreen<Popup_Revive>().onReviveClick());
+            case "video":
+                return Press(() => OnScreen<Popup_Revive>().onVideoClick());
+            case "close":
+                return Press(() => OnScreen<Popup_Revive>().onCloseClick());
+            case "shake":
+                return Press(() => OnScreen<DailyButton>().Shake());
+            default:
+                return false;
         }
         Host.RunFrame(Frame);
         return true;
     }
 
-    static float Number(string word)
+    // A button press, then a frame; an exception is logged, as Unity logs one from a button's handler.
+    static bool Press(Action button)
     {
-        return float.Parse(word, CultureInfo.InvariantCulture);
+        try
+        {
+            button();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
+        Host.RunFrame(Frame);
+        return true;
     }
 
-    // the buttons of a closed menu or popup are not on screen: they still find their script, as a stale reference would
-    static FlowButtons Menu()
+    static T OnScreen<T>() where T : Component
     {
-        return Resources<FlowButtons>();
-    }
-
-    static Popup_Revive Revive()
-    {
-        return Resources<Popup_Revive>();
-    }
-
-    static T Resources<T>() where T : Component
-    {
-        return PopupManagerObject().GetComponentsInChildren<T>(true).FirstOrDefault() ?? GameObject.Find("FlowButtons")?.GetComponent<T>()
-            ?? throw new InvalidOperationException(typeof(T).Name + " is not on screen");
-    }
-
-    static GameObject PopupManagerObject()
-    {
-        return PopupManager.instance != null ? PopupManager.instance.gameObject : new GameObject();
+        T found = UnityEngine.Object.FindObjectOfType<T>();
+        if (found == null)
+        {
+            throw new InvalidOperationException(typeof(T).Name + " is not on screen");
+        }
+        return found;
     }
 
     public static string Status()
