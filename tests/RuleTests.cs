@@ -14,7 +14,7 @@ public class RuleTests : GameTest
 
     static GameObject Named(string name)
     {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name);
     }
 
     // a tower game lost by tapping the first block at its start, then its 3 s finish
@@ -57,7 +57,8 @@ public class RuleTests : GameTest
         Near(2.0f, keptZ, 0.15f);
         Near(kept, second.blockPoints.Size.x);
         Near(1.5f - keptZ / 2, second.transform.position.z);
-        piece = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "FallingBlock(Clone)").Select(t => t.gameObject).Last();
+        piece = Named("FallingBlock(Clone)");
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "FallingBlock(Clone)"));
         Near(3 - keptZ, piece.GetComponent<BoxCollider>().bounds.size.z);
         Near(1.5f + (3 - keptZ) / 2, piece.transform.position.z);
 
@@ -256,6 +257,7 @@ public class RuleTests : GameTest
         Is(1, 0, 0, ColorManager.HSVToRGB(0, 1, 1));
         Is(0, 1, 0, ColorManager.HSVToRGB(1 / 3f, 1, 1));
         Is(0, 0, 1, ColorManager.HSVToRGB(2 / 3f, 1, 1));
+        Is(0.5f, 1, 0, ColorManager.HSVToRGB(0.25f, 1, 1));
         Is(0, 1, 1, ColorManager.HSVToRGB(0.5f, 1, 1));
         Is(1, 0, 0, ColorManager.HSVToRGB(1, 1, 1));
         Is(0.5f, 0.5f, 0.5f, ColorManager.HSVToRGB(0.7f, 0, 0.5f));
