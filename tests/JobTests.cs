@@ -302,7 +302,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void UiHelpers_follow_the_block_fade_the_border_and_move_the_camera()
+    public void UiHelpers_follow_the_block_fade_the_border_move_the_camera_and_drift_colours()
     {
         Start(Scenes.Tower);
         SmoothMoveTo smooth = GameManager.instance.MainCamera.GetComponent<SmoothMoveTo>();
@@ -324,6 +324,10 @@ public class JobTests : GameTest
         Assert.True(ui.HighScoreIndicator.transform.localPosition == new Vector3(screen.x - 540, screen.y - 960, 0));
 
         Material border = Stack(0).Border.GetComponent<Renderer>().material;
+        ColorManager.HSVColor before = block.blockColor, after = Moving().blockColor;
+        Assert.InRange(Math.Abs(after.H - before.H), 0.023f, 0.049f);
+        Assert.Equal(0.04f, Math.Abs(after.S - before.S), 3);
+        Assert.Equal(0.04f, Math.Abs(after.V - before.V), 3);
         Do("wait 0.25");
         Assert.InRange(border.GetFloat("_Transparency"), 0.5f, 1);
         Do("wait 0.5");
