@@ -22,7 +22,6 @@ namespace UnityEngine {
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override int GetHashCode() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => id;
 
         public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
@@ -89,7 +88,6 @@ namespace UnityEngine {
 
         public T GetComponent<T>() => components.Where(c => c).OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => components.Where(c => c).OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
             var found = new List<T>();
             Collect(this, includeInactive, found);
@@ -123,7 +121,6 @@ namespace UnityEngine {
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
@@ -144,7 +141,6 @@ namespace UnityEngine {
                 }
             }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour {
@@ -153,7 +149,6 @@ namespace UnityEngine {
         public void Invoke(string methodName, float time) {
             Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, due = Time.time + time });
         }
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
 
         public Coroutine StartCoroutine(IEnumerator routine) {
             var co = new Coroutine(this, routine);
@@ -164,7 +159,6 @@ namespace UnityEngine {
         public void StopAllCoroutines() {
             foreach (Coroutine co in Engine.coroutines.Where(c => c.owner == this)) co.done = true;
         }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object {

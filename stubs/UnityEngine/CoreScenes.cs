@@ -20,8 +20,6 @@ namespace UnityEngine.SceneManagement {
 
         public static Scene GetSceneByName(string name) => new Scene { name = Engine.loadedScenes.Contains(name) ? name : null };
 
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
-
         public static bool SetActiveScene(Scene scene) {
             if (!scene.isLoaded) return false;
             Engine.activeScene = scene.name;
