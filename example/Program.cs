@@ -96,7 +96,7 @@ public static class Program
             case "video":
                 return Press(() => OnScreen<Popup_Revive>().onVideoClick());
             case "close":
-                return Press(() => OnScreen<Popup_Revive>().onCloseClick());
+                return Press(() => Close(PopupManager.instance.getCurrentPopup()));
             case "shake":
                 return Press(() => OnScreen<DailyButton>().Shake());
             default:
@@ -121,6 +121,23 @@ public static class Program
         return true;
     }
 
+    // The open popup's close button: the revive popup's onCloseClick, the plain popups' hide.
+    static void Close(Popup popup)
+    {
+        if (popup == null)
+        {
+            throw new InvalidOperationException("no popup is on screen");
+        }
+        if (popup is Popup_Revive revive)
+        {
+            revive.onCloseClick();
+        }
+        else
+        {
+            popup.hide();
+        }
+    }
+
     static T OnScreen<T>() where T : Component
     {
         T found = UnityEngine.Object.FindObjectOfType<T>();
@@ -140,9 +157,10 @@ public static class Program
         }
         Popup popup = PopupManager.instance != null ? PopupManager.instance.getCurrentPopup() : null;
         DailyButton daily = UnityEngine.Object.FindObjectOfType<DailyButton>();
+        Character character = flow.getCurrentCharacter();
         string status = "[status] state=" + flow.flowState + " score=" + flow.getScore() + " best=" + SaveGameSystem.instance.getHighScore()
             + " coins=" + SaveGameSystem.instance.getCoins() + " popup=" + (popup != null ? popup.GetType().Name : "none")
-            + " daily=" + (daily != null ? daily.dailyLabel.text : "-");
+            + " daily=" + (daily != null ? daily.dailyLabel.text : "-") + " char=" + (character != null ? character.name : "-");
         if (DorlaTra.Player.instance != null)
         {
             Vector3 p = DorlaTra.Player.instance.transform.position;

@@ -180,7 +180,8 @@ public class JobTests : GameTest
         {
             Do(button);
             Assert.IsType(popup, Open());
-            Open().hide();
+            Do("close");
+            Assert.Null(Open());
         }
         Do("sound off");
         Assert.False(menu.transform.Find("Button_SoundOn").gameObject.activeSelf);
