@@ -427,9 +427,9 @@ public class Block : MonoBehaviour {
                 FallingBlock.GetComponent<Renderer>().materials[1].SetColor("_Color", ColorManager.HSVToRGB(blockColor.H, blockColor.S / 2f, blockColor.V * 1.2f));
                 FallingBlock.GetComponent<Renderer>().materials[2].SetColor("_Color", ColorManager.HSVToRGB(blockColor.H, blockColor.S / 2f, blockColor.V * 1.2f));
 
-                FallingBlock.GetComponent<Renderer>().materials[0].mainTextureOffset = new Vector2(FallingBlock.GetComponent<Renderer>().materials[0].mainTextureOffset.x, fallingBlockTextureOffset);
-
             }
+
+            FallingBlock.GetComponent<Renderer>().materials[0].mainTextureOffset = new Vector2(FallingBlock.GetComponent<Renderer>().materials[0].mainTextureOffset.x, fallingBlockTextureOffset);
 
 			//a game object has been spawned and we need to give it things like emojis
 			BlockSpawned.Invoke(FallingBlock);

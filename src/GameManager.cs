@@ -384,7 +384,7 @@ public class GameManager : VeltenixFlowImplementation
 
                 if (perfectStreak > 1)
                 {
-                    ComboMul.sprite = comboNumbs[perfectStreak - 2];
+                    ComboMul.sprite = comboNumbs[Mathf.Min(perfectStreak - 2, comboNumbs.Length - 1)];
                     comboAnim.SetTrigger("Combo");
                 }
 
@@ -511,6 +511,7 @@ public class GameManager : VeltenixFlowImplementation
             {
                 Destroy(blocksToRemove[i - 1]);
             }
+            blocksToRemove.Clear();
         }
     }
 

@@ -40,6 +40,7 @@ public class PropSpawner : MonoBehaviour
         {
             Destroy(activePrefabs[i].gameObject);
         }
+        activePrefabs.Clear();
     }
 
     void SpawnProp(GameObject area)

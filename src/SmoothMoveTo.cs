@@ -28,13 +28,13 @@ public class SmoothMoveTo : MonoBehaviour
     {
         if(isMoving)
         {
-            if(movementTime < 1)
+            if(movementTime * Mathf.Min(x_speed, y_speed) < 1)
             {
                 movementTime += Time.deltaTime;
             }
             else
             {
-                movementTime = 1;
+                movementTime = 1 / Mathf.Min(x_speed, y_speed);
             }
 
             transform.position = new Vector3(Mathf.SmoothStep(movementStartPos.x, movementEndPos.x, movementTime * x_speed),
@@ -52,13 +52,13 @@ public class SmoothMoveTo : MonoBehaviour
 
         if(isResizing)
         {
-            if(resizeTime < 1)
+            if(resizeTime * resizeSpeed < 1)
             {
                 resizeTime += Time.deltaTime;
             }
             else
             {
-                resizeTime = 1;
+                resizeTime = 1 / resizeSpeed;
             }
 
             cam.orthographicSize = Mathf.SmoothStep(resizeStart, resizeEnd, resizeTime * resizeSpeed);

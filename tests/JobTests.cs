@@ -70,6 +70,12 @@ public class JobTests : GameTest
         Assert.InRange(Mathf.Min(last.transform.localScale.x, last.transform.localScale.z), kept * 1.32f, kept * 1.34f);
         Assert.Contains("Broke", Host.TriggersOf(game.highscoreMarkPlacer.GetComponent<HighscoreMarker>().animator));
         Assert.Contains("ThumbsUp", Host.TriggersOf(game.worker));
+        for (int i = 0; i < 32; i++)
+        {
+            Stack(0.1f);
+        }
+        Assert.Same(game.comboNumbs[39], game.ComboMul.sprite);
+        Assert.NotNull(Moving());
         Host.Run(1);
         Assert.True(game.MainCamera.transform.position.y > cameraY + 7);
     }
@@ -315,6 +321,12 @@ public class JobTests : GameTest
         Assert.True(moved && resized);
         Assert.True(smooth.transform.position == start + new Vector3(0, 2, 0));
         Assert.Equal(8, smooth.GetComponent<Camera>().orthographicSize);
+        moved = resized = false;
+        smooth.Move(start, start + new Vector3(2, 0, 2), () => moved = true, 0.5f, 1);
+        smooth.Resize(6, 0.5f, () => resized = true);
+        Do("wait 2.1");
+        Assert.True(moved && resized);
+        Assert.True(smooth.transform.position == start + new Vector3(2, 0, 2));
 
         Do("play");
         InGameUIManager ui = UnityEngine.Object.FindObjectOfType<InGameUIManager>();
