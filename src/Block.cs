@@ -341,7 +341,7 @@ public class Block : MonoBehaviour {
 				}
 
 				//Create prefab
-				FallingBlock = Instantiate(fallingBlockPrefab, fallingBlockPosition, Quaternion.identity) as GameObject;
+				FallingBlock = Instantiate(fallingBlockPrefab, fallingBlockPosition, Quaternion.identity);
 
 				//Setting Scale for prefab
 				FallingBlock.transform.localScale = fallingBlockSize;
@@ -405,7 +405,7 @@ public class Block : MonoBehaviour {
 				}
 
 				//Create prefab and rotate
-				FallingBlock = Instantiate(fallingBlockPrefab, fallingBlockPosition, Quaternion.identity) as GameObject;
+				FallingBlock = Instantiate(fallingBlockPrefab, fallingBlockPosition, Quaternion.identity);
 				FallingBlock.transform.localEulerAngles = new Vector3(0, 90, 0);
 
 				//Setting Scale for prefab

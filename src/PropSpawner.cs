@@ -50,7 +50,7 @@ public class PropSpawner : MonoBehaviour
             GameObject module = SelectProp(area);
             if (module != null)
             {
-                GameObject spawned = (GameObject)Instantiate(module, area.transform.position, Quaternion.identity);
+                GameObject spawned = Instantiate(module, area.transform.position, Quaternion.identity);
                 activePrefabs.Add(spawned);
                 spawned.transform.localScale = _initScale;
 
@@ -151,13 +151,13 @@ public class PropSpawner : MonoBehaviour
         for (int i = 0; i < propsRegenerate; i++)
         {
             var id = UnityEngine.Random.Range(0, propsForProcedural.Length);
-            GameObject prop = (GameObject)Instantiate(propsForProcedural[id].gameObject, new Vector3(UnityEngine.Random.Range(minXPos, maxXPos),
+            GameObject prop = Instantiate(propsForProcedural[id].gameObject, new Vector3(UnityEngine.Random.Range(minXPos, maxXPos),
                 0, UnityEngine.Random.Range(minZPos, maxZPos)), Quaternion.identity);
             prop.transform.parent = module.transform;
             prop.transform.localPosition = new Vector3(prop.transform.localPosition.x, 0, prop.transform.localPosition.z);
         }
 
-        GameObject floor = (GameObject)Instantiate(FloorPrefab, area.transform.position, FloorPrefab.transform.rotation);
+        GameObject floor = Instantiate(FloorPrefab, area.transform.position, FloorPrefab.transform.rotation);
         floor.transform.localScale = area.transform.localScale;
         floor.transform.parent = module.transform;
         floor.transform.localPosition = new Vector3(0, 0.02f, 0);

@@ -23,8 +23,6 @@ namespace UnityEngine {
         public override int GetHashCode() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation);
 
