@@ -259,30 +259,30 @@ public class Block : MonoBehaviour {
 	//called when the player stops the movement of the block, checks how the block fits with the previous block
 	private void CheckBlockPosition()
     {
-        float bigSize;
-        float propSize;
+        float maxOffset;
+        float centerOffset;
 
 		//if going towards the left
 		if (_isLeft)
 		{
-			bigSize = previousBlockPoints.Size.z / 2 + blockPoints.Size.z / 2;
-			propSize = blockPoints.BottomCenter.z - previousBlockPoints.TopCenter.z;
+			maxOffset = previousBlockPoints.Size.z / 2 + blockPoints.Size.z / 2;
+			centerOffset = blockPoints.BottomCenter.z - previousBlockPoints.TopCenter.z;
 		}
 		else
 		{
-			bigSize = previousBlockPoints.Size.x / 2 + blockPoints.Size.x / 2;
-			propSize = blockPoints.BottomCenter.x - previousBlockPoints.TopCenter.x;
+			maxOffset = previousBlockPoints.Size.x / 2 + blockPoints.Size.x / 2;
+			centerOffset = blockPoints.BottomCenter.x - previousBlockPoints.TopCenter.x;
 		}
 
 		//if the block falls off the previous one
-		if (Mathf.Abs(propSize) > bigSize)
+		if (Mathf.Abs(centerOffset) > maxOffset)
         {
             _RB.isKinematic = false;
             _RB.useGravity = true;
             usedBlockState = UsedBlockState.FELL;
         }
         //if the placement is perfect (within 0.15 of a grid unit)
-        else if (Mathf.Abs(propSize) <= 0.15f && blockPoints.Size.z > 0.15f)
+        else if (Mathf.Abs(centerOffset) <= 0.15f && blockPoints.Size.z > 0.15f)
 		{
 			//Snap
 			transform.position = new Vector3(previousBlockPoints.TopCenter.x, transform.position.y, previousBlockPoints.TopCenter.z);
@@ -299,7 +299,7 @@ public class Block : MonoBehaviour {
 			if (_isLeft)
             {
                 //if the block overlaps on the right side (if we are traveling right, it is the left side, if vice-versa)
-                if (propSize > 0)
+                if (centerOffset > 0)
                 {
                     float newSize = previousBlockPoints.Point4.z - blockPoints.Point3.z;
 
@@ -362,7 +362,7 @@ public class Block : MonoBehaviour {
                 //this side is considered the up side, confusing yes? 
                 //think of it this way, if the previous block is (x == -9 && z == 0) then the top is (-12, 0)
                 //the ups and downs are not z or x coordinates, but rather pixel values, if that makes any sense?
-                if (propSize > 0)
+                if (centerOffset > 0)
                 {
 					float newSize = previousBlockPoints.Point2.x - blockPoints.Point3.x;
 

@@ -452,7 +452,7 @@ public class GameManager : VeltenixFlowImplementation
          */
 
         Vector3 prevScale = previousBlock.transform.localScale;
-        Vector3 diferenceScale = prevScale;
+        Vector3 originalScale = prevScale;
         prevScale.x *= 1.5f;
 
         //Get the adjusted position
@@ -461,12 +461,12 @@ public class GameManager : VeltenixFlowImplementation
         if (_isLeft)
         {
             targetPos = previousBlock.transform.position -
-            /*we use right because the object is rotated*/ previousBlock.transform.right * diferenceScale.x / 4;
+            /*we use right because the object is rotated*/ previousBlock.transform.right * originalScale.x / 4;
         }
         else
         {
             targetPos = previousBlock.transform.position +
-            /*we use right because the object is rotated*/ previousBlock.transform.right * diferenceScale.x / 4;
+            /*we use right because the object is rotated*/ previousBlock.transform.right * originalScale.x / 4;
         }
 
         //Animate the previous block to the target scale and position
@@ -488,7 +488,7 @@ public class GameManager : VeltenixFlowImplementation
         }
 
         previousBlock.transform.position = prevBlockCurrentPos;
-        previousBlock.transform.localScale = diferenceScale;
+        previousBlock.transform.localScale = originalScale;
 
         //Make the animation        
         iTween.ScaleTo(previousBlock, prevScale, 0.3f);
