@@ -5,7 +5,6 @@ namespace UnityEngine.SceneManagement {
     public struct Scene {
         public string name { get; internal set; }
         public bool isLoaded => name != null && Engine.IsLoaded(name);
-        public bool IsValid() => isLoaded;
     }
 
     public static class SceneManager {

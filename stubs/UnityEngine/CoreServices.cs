@@ -23,7 +23,6 @@ namespace UnityEngine {
         public static Vector3 mousePosition => position;
         public static bool GetMouseButton(int button) => button == 0 && down;
         public static bool GetMouseButtonDown(int button) => button == 0 && down && !wasDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !down && wasDown;
         internal static void NextFrame() {
             wasDown = down;
             down = nextDown;

@@ -6,11 +6,7 @@ namespace UnityEngine
 {
     public class Texture : Object { }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { }
-    }
+    public class Texture2D : Texture { }
 
     public class Sprite : Object { }
 
@@ -39,8 +35,6 @@ namespace UnityEngine
         public void SetTexture(string property, Texture value) { textures[property] = value; }
         public Texture GetTexture(string property) => textures.TryGetValue(property, out Texture t) ? t : null;
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public Vector2 mainTextureOffset { get; set; }
     }
@@ -50,7 +44,6 @@ namespace UnityEngine
         // The renderer's own array: materials[i].SetColor changes this renderer's material.
         public Material[] materials { get; set; } = new Material[0];
         public Material material => materials[0];
-        public bool enabled { get; set; } = true;
 
         // Each clone gets its own copies of the materials.
         protected internal override void OnCloned() { materials = Array.ConvertAll(materials, m => new Material(m)); }
@@ -59,7 +52,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     // Only an orthographic projection is computed.
@@ -104,7 +96,5 @@ namespace UnityEngine
             isPlaying = true;
             Host.Print("[Sound] " + gameObject.name);
         }
-
-        public void Stop() { isPlaying = false; }
     }
 }
